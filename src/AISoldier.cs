@@ -122,9 +122,7 @@ public class AISoldier : MonoBehaviour
                 {
                     resetOnce = true;
 
-                    // The y offset adds the soldier's own height to the player's y, so the new
-                    // height is the sum of both.
-                    transform.position = target.position + new Vector3(Random.Range(10, 20), transform.position.y, Random.Range(10, 20));
+                    transform.position = target.position + new Vector3(Random.Range(10, 20), 0, Random.Range(10, 20));
                 }
             }
         }

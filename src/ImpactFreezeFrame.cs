@@ -61,8 +61,8 @@ public class ImpactFreezeFrame : MonoBehaviour
     private void ScaleTime()
     {
         Time.timeScale = timeSlowFactor;
-        // With the default factor this gives 0.04 × 0.2 = 0.008 s.
-        Time.fixedDeltaTime = Time.timeScale * 0.2f;
+        // The 0.02 s physics step, scaled: with the default factor 0.04 × 0.02 = 0.0008 s.
+        Time.fixedDeltaTime = Time.timeScale * 0.02f;
 
     }
 
