@@ -28,6 +28,16 @@ static class Game
         GameObject.Find("CatapultBoulder").SetActive(riderAndBoulder);
     }
 
+    /// <summary>The rider held still at the player, its knock-down trigger shown.</summary>
+    public static HorseRider RiderAtPlayer()
+    {
+        var rider = Get<HorseRider>("HorseRider");
+        rider.enabled = false;
+        rider.horseHolder.SetActive(true);
+        rider.transform.position = Player.position;
+        return rider;
+    }
+
     public static void Run(string step) => Program.Step(step);
 
     public static int Count(string text) => Log.Count(line => line.Contains(text));

@@ -28,7 +28,9 @@ public class JobTests
         Assert.Equal(0, scene.fader.alpha);
         Assert.True(scene.faderBlack.alpha > 0.9f);
         Assert.True(scene.battleAmbience.volume >= 0.2f);
-        Assert.Equal(1, Game.Count("inhale: plays") + Game.Count("startleBreath: plays") - 1);
+        Assert.Equal(1, Game.Count("sceneanim: animates"));
+        Assert.Equal(1, Game.Count("inhale: plays"));
+        Assert.Equal(1, Game.Count("startleBreath: plays"));
         Game.Run("0.3");
         Assert.Equal("World", Engine.sceneName);
     }
@@ -142,10 +144,7 @@ public class JobTests
     public void RiderKnocksThePlayerDownForTwoAndAHalfSeconds()
     {
         Game.Battle(riderAndBoulder: true);
-        var rider = Game.Get<HorseRider>("HorseRider");
-        rider.enabled = false;
-        rider.horseHolder.SetActive(true);
-        rider.transform.position = Game.Player.position;
+        HorseRider rider = Game.RiderAtPlayer();
         Game.Run("0.1");
         Assert.True(Game.Health.playerIsDown);
         Assert.Equal(2, Game.Health.currentHealth);

@@ -98,10 +98,7 @@ public class RuleTests
     public void KnockDownWaitsWhileThePlayerIsDownOrDead()
     {
         Game.Battle(riderAndBoulder: true);
-        var rider = Game.Get<HorseRider>("HorseRider");
-        rider.enabled = false;
-        rider.horseHolder.SetActive(true);
-        rider.transform.position = Game.Player.position;
+        Game.RiderAtPlayer();
         foreach (var (down, dead) in new[] { (true, false), (false, true) })
         {
             Game.Health.playerIsDown = down;

@@ -110,12 +110,12 @@ namespace UnityEngine
 
     public class Camera : Behaviour { }
 
-    public enum FilterMode { Point, Bilinear }
+    public enum FilterMode { Point }
 
     public class RenderTexture : Object
     {
         public readonly int width, height;
-        public FilterMode filterMode = FilterMode.Bilinear;
+        public FilterMode filterMode;
 
         internal RenderTexture(int width, int height)
         {
