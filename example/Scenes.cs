@@ -55,7 +55,7 @@ public static class Scenes
             if (type == typeof(AudioClip[]))
                 field.SetValue(target, Enumerable.Range(1, 4).Select(i => new AudioClip { name = field.Name + i }).ToArray());
             else if (type == typeof(AudioClip) || type == typeof(Sprite))
-                field.SetValue(target, Activator.CreateInstance(type) is UnityEngine.Object o ? Named(o, field.Name) : null);
+                field.SetValue(target, Named((UnityEngine.Object)Activator.CreateInstance(type), field.Name));
             else if (type == typeof(GameObject))
                 field.SetValue(target, Make(field.Name, parent));
             else if (type == typeof(Transform))

@@ -89,11 +89,11 @@ namespace UnityEngine
             Engine.Awaken(this);
         }
 
-        /// <summary>Calls the method by name on each behaviour of this object.</summary>
-        public void SendMessage(string methodName)
+        /// <summary>Calls the method by name on each enabled behaviour of this object.</summary>
+        public void SendMessage(string methodName, params object[] args)
         {
-            foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().ToList())
-                behaviour.Send(methodName);
+            foreach (MonoBehaviour behaviour in components.OfType<MonoBehaviour>().Where(b => b.isLive).ToList())
+                behaviour.Send(methodName, args);
         }
 
         public static GameObject Find(string name) => Engine.objects.FirstOrDefault(o => o.live && o.name == name);

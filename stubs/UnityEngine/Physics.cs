@@ -92,9 +92,8 @@ namespace UnityEngine
 
         static void Send((Collider a, Collider b) pair, string message)
         {
-            foreach (var (self, other) in new[] { (pair.a, pair.b), (pair.b, pair.a) })
-                foreach (MonoBehaviour behaviour in self.gameObject.components.OfType<MonoBehaviour>().Where(m => m.isLive).ToList())
-                    behaviour.Send(message, other);
+            pair.a.gameObject.SendMessage(message, pair.b);
+            pair.b.gameObject.SendMessage(message, pair.a);
         }
     }
 }
