@@ -87,7 +87,9 @@ public static class Scenes
 
     static void BuildWorld()
     {
-        Box(Make("Ground", null, new Vector3(0, -0.5f, 0)), new Vector3(200, 1, 200), false);
+        GameObject ground = Make("Ground", null, new Vector3(0, -0.5f, 0));
+        ground.layer = 8;
+        Box(ground, new Vector3(200, 1, 200), false);
 
         // The player: pivot 1 above the ground, the head above it, then the shaker, the bob, the breathing and the camera.
         GameObject player = Make("Player", null, new Vector3(0, 1, 0));
@@ -97,6 +99,7 @@ public static class Scenes
         controller.allowMovement = false;
         controller.sphereRadius = 0.3f;
         controller.sphereOffset = 0.8f;
+        controller.groundedMask = 1 << ground.layer;
         var camX = player.AddComponent<fp_Camera>();
         camX.allowAxisX = true;
         var turnLoop = player.AddComponent<fp_ArmourTurnLoop>();
@@ -104,12 +107,12 @@ public static class Scenes
         Fill(turnLoop, sounds.transform);
         turnLoop.rattleSource.volume = 0;
 
-        GameObject head = Make("Head", player.transform, new Vector3(0, 0.7f, 0));
+        GameObject head = Make("Head", player.transform, new Vector3(0, 0.6f, 0));
         var shaker = Add<ImpactFreezeFrame>("ScreenShaker", head.transform);
         shaker.freezeFrameDuration = 0.1f;
         var bob = Add<fp_CameraBobbing>("CameraBob", shaker.transform);
         Fill(bob, sounds.transform);
-        var breathing = Add<p_Breathing>("Breathing", bob.transform);
+        var breathing = Add<p_Breathing>("Breathing", bob.transform, new Vector3(0, 0.1f, 0));
         breathing.desiredBobAmount = 0.01f;
         Fill(breathing, breathing.transform);
         GameObject camera = Make("PlayerCamera", breathing.transform);

@@ -141,7 +141,7 @@ public class PlayerCombat : MonoBehaviour {
     {
         // Everything inside the collider's box is hit at once, so one swing can kill several
         // soldiers.
-        Collider[] hitColliders = Physics.OverlapBox(col.bounds.center, col.bounds.extents, col.transform.rotation);
+        Collider[] hitColliders = Physics.OverlapBox(col.bounds.center, col.bounds.extents, Quaternion.identity);
 
         foreach (Collider otherCol in hitColliders)
         {

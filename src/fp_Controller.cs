@@ -129,9 +129,9 @@ public class fp_Controller : MonoBehaviour
     // Grounding with Sphere Cast
     private void CalculateGroundedAndSlope()
     {
-        // Grounded means the sphere, swept down from the position, hits something within
-        // sphereOffset.
-        if (Physics.SphereCast(myTransform.position, sphereRadius, Vector3.down, out hit, sphereOffset))
+        // Grounded means the sphere, swept down from the position, hits something on a
+        // groundedMask layer within sphereOffset.
+        if (Physics.SphereCast(myTransform.position, sphereRadius, Vector3.down, out hit, sphereOffset, groundedMask))
         {
             isGrounded = true;
         }

@@ -24,6 +24,7 @@ public class p_Breathing : MonoBehaviour
     void Awake()
 	{
 		breathingBobJoint = GetComponent<Transform>();
+		midpoint = breathingBobJoint.localPosition.y;
         allowExhale = true;
     }
 

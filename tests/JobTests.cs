@@ -198,6 +198,12 @@ public class JobTests
         Assert.True(player.position.x > walked * 1.2f);
         Assert.Equal(stopped.z, player.position.z, 2);
         Assert.Equal(1, player.position.y, 2);
+        player.position += Vector3.up * 2;
+        var trigger = new GameObject("Trigger").AddComponent<Collider>();
+        trigger.isTrigger = true;
+        trigger.transform.position = player.position + Vector3.down * 1.55f;
+        Game.Run("2");
+        Assert.Equal(1, player.position.y, 2);
     }
 
     [Fact]
@@ -246,6 +252,7 @@ public class JobTests
         float before = breathing.localPosition.y;
         Game.Run("1 Vertical=1 Mouse_X=1");
         Assert.NotEqual(before, breathing.localPosition.y);
+        Assert.InRange(breathing.localPosition.y, 0.09f, 0.11f);
         Assert.True(Vector3.Distance(GameObject.Find("Arms").transform.position, camera.position) < 0.1f);
         Assert.Equal(camera.position, GameObject.Find("Visor").transform.position);
         Assert.Equal(Game.Player.rotation, GameObject.Find("Body").transform.rotation);

@@ -32,7 +32,7 @@ namespace UnityEngine
 
         static GameObject Copy(GameObject original, Transform parent, Dictionary<Object, Object> map)
         {
-            var copy = new GameObject(original.name) { tag = original.tag, activeSelf = original.activeSelf };
+            var copy = new GameObject(original.name) { tag = original.tag, layer = original.layer, activeSelf = original.activeSelf };
             map[original] = copy;
             map[original.transform] = copy.transform;
             copy.transform.SetParent(parent);
@@ -57,6 +57,7 @@ namespace UnityEngine
     public class GameObject : Object
     {
         public string tag = "Untagged";
+        public int layer;
         public bool activeSelf { get; internal set; } = true;
         public Transform transform { get; }
         internal readonly List<Component> components = new List<Component>();

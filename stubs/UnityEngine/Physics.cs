@@ -40,7 +40,12 @@ namespace UnityEngine
         public float distance;
     }
 
-    public struct LayerMask { }
+    public struct LayerMask
+    {
+        public int value;
+        public static implicit operator int(LayerMask mask) => mask.value;
+        public static implicit operator LayerMask(int value) => new LayerMask { value = value };
+    }
 
     public static class Physics
     {
@@ -55,11 +60,11 @@ namespace UnityEngine
         public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance) =>
             SphereCast(origin, 0, direction, out hitInfo, maxDistance);
 
-        /// <summary>The sphere is swept as a box of its radius; a collider it starts inside is left out.</summary>
-        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance)
+        /// <summary>The sphere is swept as a box of its radius; a collider it starts inside, or off the mask's layers, is left out.</summary>
+        public static bool SphereCast(Vector3 origin, float radius, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask = ~0)
         {
             hitInfo = new RaycastHit { distance = maxDistance };
-            foreach (Collider c in Engine.Live<Collider>())
+            foreach (Collider c in Engine.Live<Collider>().Where(c => (layerMask & 1 << c.gameObject.layer) != 0))
             {
                 Bounds b = c.bounds;
                 b.extents += new Vector3(radius, radius, radius);
