@@ -182,8 +182,8 @@ public class AISoldier : MonoBehaviour
         // combination costs one health.
         if (playerCombat.enemyIsInTrigger == false && playerCombat.isBlocking == false)
         {
-            int randomHurt1 = Random.Range(0, 4);
-            playerHurt.clip = playerHurtSounds[randomHurt1];
+            int randomHurt = Random.Range(0, 4);
+            playerHurt.clip = playerHurtSounds[randomHurt];
             playerHurt.Play();
 
             playerHealth.currentHealth = (playerHealth.currentHealth - 1);
@@ -196,8 +196,8 @@ public class AISoldier : MonoBehaviour
         }
         else if (playerCombat.enemyIsInTrigger == false && playerCombat.isBlocking == true)
         {
-            int randomHurt2 = Random.Range(0, 4);
-            playerHurt.clip = playerHurtSounds[randomHurt2];
+            int randomHurt = Random.Range(0, 4);
+            playerHurt.clip = playerHurtSounds[randomHurt];
             playerHurt.Play();
 
             playerHealth.currentHealth = (playerHealth.currentHealth - 1);
@@ -210,8 +210,8 @@ public class AISoldier : MonoBehaviour
         }
         else if (playerCombat.enemyIsInTrigger == true && playerCombat.isBlocking == false)
         {
-            int randomHurt3 = Random.Range(0, 4);
-            playerHurt.clip = playerHurtSounds[randomHurt3];
+            int randomHurt = Random.Range(0, 4);
+            playerHurt.clip = playerHurtSounds[randomHurt];
             playerHurt.Play();
 
             playerHealth.currentHealth = (playerHealth.currentHealth - 1);
@@ -228,8 +228,8 @@ public class AISoldier : MonoBehaviour
 
             // Indices 0 to 2 require at least three shield impact clips; the hurt branches use 0
             // to 3 and need four hurt clips.
-            int randomHurt4 = Random.Range(0, 3);
-            shieldSrc.clip = shieldImpactSounds[randomHurt4];
+            int randomShieldImpact = Random.Range(0, 3);
+            shieldSrc.clip = shieldImpactSounds[randomShieldImpact];
             shieldSrc.pitch = Random.Range(0.8f, 1.05f);
             shieldSrc.Play();
 

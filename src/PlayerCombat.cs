@@ -16,7 +16,7 @@ public class PlayerCombat : MonoBehaviour {
     public AudioClip swing1;
     public AudioClip swing2;
     private bool switchAtk;
-    private bool switchAtkS;
+    private bool switchSwingSound;
     private bool doingAttack;
     public bool enemyIsInTrigger;
     public bool isBlocking;
@@ -115,9 +115,9 @@ public class PlayerCombat : MonoBehaviour {
         // The swing sound plays at 0.15 s, the hit lands at 0.35 s, and a new attack is possible
         // at 0.75 s.
         yield return new WaitForSeconds(0.15f);
-        switchAtkS = !switchAtkS;
+        switchSwingSound = !switchSwingSound;
 
-        if(switchAtkS)
+        if(switchSwingSound)
         {
             swordSrc.clip = swing1;
         }
