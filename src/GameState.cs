@@ -71,7 +71,7 @@ public class GameState : MonoBehaviour
         // The integer Random.Range excludes its upper bound, so only indices 0 to 3 are used and
         // soldierSpawnPoints needs at least four entries.
         int spawnPointIndex = Random.Range(0, 4);
-        GameObject spawnAiSoldier = Instantiate(aiSoldierObject, soldierSpawnPoints[spawnPointIndex].position, transform.rotation);
+        Instantiate(aiSoldierObject, soldierSpawnPoints[spawnPointIndex].position, transform.rotation);
     }
     private float quitTimer;
     private void Update()

@@ -155,7 +155,7 @@ public class PlayerCombat : MonoBehaviour {
                 goreImpactTr.position = otherCol.transform.position;
                 goreImpactSrc.pitch = Random.Range(0.9f, 1.05f);
                 goreImpactSrc.Play();
-                GameObject bloodSproutInstance = Instantiate(bloodSprout, bloodSproutSpawnPoint.position, bloodSproutSpawnPoint.rotation);
+                Instantiate(bloodSprout, bloodSproutSpawnPoint.position, bloodSproutSpawnPoint.rotation);
                 gameState.numberOfSoldiersSlain += 1;
                 // Each hit starts a freeze and adds to the shake, so multi-kills stack.
                 screenImpact.DoFreezeFrame();
