@@ -86,7 +86,7 @@ public class Health : MonoBehaviour
                 playerIsDead = true;
                 fallToGroundSrc.Play();
                 playerAnim.Play("player_dead");
-                StartCoroutine(FadeIn());
+                StartCoroutine(FadeOut());
                 armourTurnSrc.enabled = false;
                 breathSrc.volume = 0;
                 windAmbienceSrc.volume = 0;
@@ -103,7 +103,7 @@ public class Health : MonoBehaviour
 
     }
 
-    IEnumerator FadeIn()
+    IEnumerator FadeOut()
     {
         // Ten or more slain soldiers gives a white fade and the win scene. Fewer gives a black
         // fade and a reload.
