@@ -3,7 +3,7 @@ using Assets.Scripts.Cam.Effects;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job, each through the scene the example builds and the input it feeds.</summary>
+/// <summary>One test for each thing the game does, each through the scene the example builds and the input it feeds.</summary>
 public class JobTests
 {
     [Fact]

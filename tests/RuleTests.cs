@@ -2,7 +2,7 @@ using System.Linq;
 using UnityEngine;
 using Xunit;
 
-/// <summary>The rules, branches and guards that the jobs rest on.</summary>
+/// <summary>The rules, branches and guards that the game rests on.</summary>
 public class RuleTests
 {
     static ImpactFreezeFrame Shaker()
